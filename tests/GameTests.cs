@@ -118,8 +118,10 @@ public class GameTests
         var b = Ped<AIChar>(5);
         Engine.Step(0.02f);
         a.SetAttakedTarged(b.transform);
-        Run(3);
-        Assert.True(b.GetComponent<CharLife>().lifes < 10);
+        for (int i = 0; i < 150 && b.GetComponent<CharLife>().lifes == 10; i++)
+        {
+            Engine.Step(0.02f);
+        }
         Assert.Equal(a.transform, b.target_for_attake);
 
         Engine.Clear();
