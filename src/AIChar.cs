@@ -182,14 +182,14 @@ public class AIChar : MonoBehaviour {
             if (target_for_attake == null)
             {
                 // With no target, picks the nearest object within 100 units whose root has
-                // CharLife, skipping itself; this can also be the player.
+                // CharLife and a Rigidbody (is alive), skipping itself; this can also be the player.
                 Collider[] cc = Physics.OverlapSphere(transform.position, 100);
 
                 foreach(var c in cc)
                 {
                     if (c.transform.root.GetInstanceID() == transform.GetInstanceID()) continue;
 
-                    if (c.transform.root.GetComponent<CharLife>())
+                    if (c.transform.root.GetComponent<CharLife>() && c.transform.root.GetComponent<Rigidbody>())
                     {
                         if (target_for_attake == null)
                         {

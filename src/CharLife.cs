@@ -55,13 +55,15 @@ public class CharLife : MonoBehaviour {
         // Any hit, even a non-fatal one, knocks the character off its feet and makes AI fight
         // back.
         GetComponent<ThirdPersonCharacter>().SetIsStandable(false);
+        bool alive = lifes > 0;
         lifes -= v;
         if (GetComponent<AIChar>())
         {
             GetComponent<AIChar>().FigthingOn();
         }
 
-        if (lifes <= 0)
+        // Death is handled once, on the hit that takes health to zero.
+        if (lifes <= 0 && alive)
         {
             bool ver = false;
             // ver is true for the active player; only killing a pedestrian marked AttakeOnPlayer

@@ -145,6 +145,7 @@ public class GameTests
         a.FigthingOn();
         Run(1.1f);
         Assert.Equal(c.transform, a.target_for_attake);
+        Ragdoll(c.transform);
         c.SetDamage(100);
         Run(1.1f);
         Assert.Equal(d.transform, a.target_for_attake);
