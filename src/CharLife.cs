@@ -65,12 +65,11 @@ public class CharLife : MonoBehaviour {
         // Death is handled once, on the hit that takes health to zero.
         if (lifes <= 0 && alive)
         {
-            bool ver = false;
-            // ver is true for the active player; only killing a pedestrian marked AttakeOnPlayer
-            // gives 100 experience.
+            bool isPlayer = false;
+            // Only killing a pedestrian marked AttakeOnPlayer gives 100 experience.
             if (GetComponent<ThirdPersonUserControl>() && GetComponent<ThirdPersonUserControl>().enabled)
             {
-                ver = true;
+                isPlayer = true;
             }
             else
             {
@@ -82,7 +81,7 @@ public class CharLife : MonoBehaviour {
 
             // Movement scripts and the root Rigidbody are removed before the ragdoll takes over,
             // so the two do not fight for control.
-            if (!ver)
+            if (!isPlayer)
             {
                 GetComponent<Collider>().enabled = false;
                 Destroy(GetComponent<AIChar>());
@@ -100,7 +99,7 @@ public class CharLife : MonoBehaviour {
             }
       
 
-            if (ver)
+            if (isPlayer)
             {
                 GameMenu.Instance.OnEnd(false, 0, 0, -1);
                 // A new handler is added on each player death; on replay, health is set to 100

@@ -52,20 +52,20 @@ public class Peshehodes : MonoBehaviour {
                 // appear out of close view but inside the despawn radius.
                 if (Vector3.Distance(mark.position, Camera.main.transform.position) < dist && Vector3.Distance(mark.position, Camera.main.transform.position) > dist/2)
                 {
-                    bool ver = false;
+                    bool occupied = false;
                     // проверка на наличие рядом других персонажей
                     Collider[] cc = Physics.OverlapSphere(mark.position, 3);
                     foreach(var c in cc)
                     {
                         if (c.transform.root.GetComponent<Rigidbody>())
                         {
-                            ver = true;
+                            occupied = true;
                         }
                     }
                     RaycastHit hh;
                     // The marker must be clear of other bodies within 3 units and have ground
                     // within 3 units below it.
-                    if (!ver && Physics.Raycast(mark.position, Vector3.down, out hh, 3))
+                    if (!occupied && Physics.Raycast(mark.position, Vector3.down, out hh, 3))
                     {
                         chars.Add(Instantiate(chars_prefs[Random.Range(0, chars_prefs.Length)], hh.point, mark.rotation));
                         // At most one pedestrian is spawned per tick; when that happens, cleanup
